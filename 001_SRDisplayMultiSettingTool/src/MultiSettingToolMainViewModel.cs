@@ -18,6 +18,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using SRDisplayXRSettingTool;
+using SRDisplayXRSettingTool.ViewModel;
 
 namespace SRDisplayMultiSettingTool
 {

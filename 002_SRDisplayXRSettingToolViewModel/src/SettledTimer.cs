@@ -36,6 +36,8 @@ namespace SRDisplayXRSettingTool.ViewModel
             }
             else if (settledTimer.IsEnabled)
             {
+                // Start alone leaves a running timer's deadline as it is; Stop first restarts it.
+                settledTimer.Stop();
                 settledTimer.Start();
             }
         }

@@ -1,0 +1,9 @@
+namespace SRDisplayMultiSettingTool
+{
+    public enum LinkedType
+    {
+        Vertical,
+        Horizontal,
+        Grid
+    }
+}

@@ -1,0 +1,9 @@
+namespace SRDisplayMultiSettingTool
+{
+    public enum OutputType
+    {
+        SingleDisplay,
+        MultiDisplay,
+        MultiOutput
+    }
+}
