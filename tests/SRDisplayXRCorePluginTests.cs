@@ -18,7 +18,7 @@ namespace SRDisplayMultiSettingTool.Tests
 
         private readonly string _displayFile = Path.GetTempFileName();
 
-        private SRDisplayXRCorePlugin _plugin = SRDisplayXRCorePlugin.Instance;
+        private readonly SRDisplayXRCorePlugin _plugin = SRDisplayXRCorePlugin.Instance;
 
         public SRDisplayXRCorePluginTests()
         {

@@ -784,11 +784,11 @@ namespace SRDisplayMultiSettingTool
                 var windowTop = window.Top;
                 if(coordinate.Y < windowTop && windowTop < coordinate.Y + resolution.Y / 4.0f)
                 {
-                    window.Top = resolution.Y / 4.0f;
+                    window.Top = coordinate.Y + resolution.Y / 4.0f;
                 }
                 else if (coordinate.Y + resolution.Y / 4.0f * 3.0f < windowTop && windowTop < coordinate.Y + resolution.Y)
                 {
-                    window.Top = resolution.Y / 4.0f * 3.0f - HalfHeight;
+                    window.Top = coordinate.Y + resolution.Y / 4.0f * 3.0f - HalfHeight;
                 }
             }
         }
