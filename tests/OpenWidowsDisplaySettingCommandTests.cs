@@ -23,7 +23,9 @@ namespace SRDisplayMultiSettingTool.Tests
             {
                 Thread.Sleep(100);
             }
-            Assert.Equal("/name Microsoft.Display", File.ReadAllText(log).Trim());
+            string arguments = File.ReadAllText(log).Trim();
+            File.Delete(log);
+            Assert.Equal("/name Microsoft.Display", arguments);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace SRDisplayMultiSettingTool.Tests
     /// <summary>
     /// Runs the wrapper against the runtime's stand-in, on a display file written here.
     /// </summary>
-    public class SRDisplayXRCorePluginTests
+    public class SRDisplayXRCorePluginTests : IDisposable
     {
         private const string Displays =
             "ELF-SR2 B200 1920 0 3840 1080 2.0.0 0 0\n" +
@@ -24,6 +24,11 @@ namespace SRDisplayMultiSettingTool.Tests
         {
             File.WriteAllText(_displayFile, Displays);
             Environment.SetEnvironmentVariable("XR_RUNTIME_DISPLAYS", _displayFile);
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_displayFile);
         }
 
         [Fact]
