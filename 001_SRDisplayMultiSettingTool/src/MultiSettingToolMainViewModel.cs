@@ -87,7 +87,7 @@ namespace SRDisplayMultiSettingTool
                 // is taken.
                 MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSessionAsync(ConnectableMultiDisplayDeviceInfos);
                 ConnectedMultiSRDisplayCount = MultiSRDisplayDeviceInfoList != null ? MultiSRDisplayDeviceInfoList.Count : 0;
-                UsedMultiSessionHandleIndex = MultiSRDisplayDeviceInfoList.Count != 0 ? MultiSRDisplayDeviceInfoList[0].sessionIndex : kUnsedIndex; //base
+                UsedMultiSessionHandleIndex = ConnectedMultiSRDisplayCount != 0 ? MultiSRDisplayDeviceInfoList[0].sessionIndex : kUnsedIndex; //base
                 IsConnectedMultiSession = true;
 
                 // Set Radio Buttton
@@ -484,7 +484,7 @@ namespace SRDisplayMultiSettingTool
                 case OutputType.MultiDisplay:
                     // ReconectedMultiDisplay is async void and not awaited. It returns at its
                     // first await, so the steps below run with whatever handle index is set at
-                    // that moment.
+                    // that moment; it sends the chosen mode again once the new session is open.
                     if (!IsConnectedMultiSession)
                     {
                         ReconectedMultiDisplay();
@@ -536,7 +536,7 @@ namespace SRDisplayMultiSettingTool
         /// <summary>
         /// Opens a multi session again after single-session use, with the overlay shown during the
         /// 1-3 second call. An empty result clears IsConnectedMultiSession and leaves the rest
-        /// unchanged.
+        /// unchanged. Otherwise the new list is sorted and the mode chosen meanwhile is sent to it.
         /// </summary>
         private async void ReconectedMultiDisplay()
         {
@@ -546,7 +546,7 @@ namespace SRDisplayMultiSettingTool
             await Task.Run(() =>
             {
                 MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSessionAsync(ConnectableMultiDisplayDeviceInfos);
-                if (MultiSRDisplayDeviceInfoList.Count == 0)
+                if (MultiSRDisplayDeviceInfoList == null || MultiSRDisplayDeviceInfoList.Count == 0)
                 {
                     IsConnectedMultiSession = false;
                     return; // Fail to connect
@@ -564,6 +564,9 @@ namespace SRDisplayMultiSettingTool
                 }
 
                 IsConnectedMultiSession = true;
+
+                // The new list replaces the one the caller sorted, so it is sorted here too.
+                SortMultiSRDisplayDeviceInfoListOnLinkedType(SelectedLinkedType);
 
                 // Overlay Messenger
                 SRDisplayMessenger.Instance.CastChangeUsedSessionHandleIndex(UsedMultiSessionHandleIndex);
@@ -583,6 +586,12 @@ namespace SRDisplayMultiSettingTool
                 // Update displayVersion
                 UpdateDisplayVersion();
             });
+
+            // Back on the UI thread, after the caller has picked the mode for this session.
+            if (IsConnectedMultiSession)
+            {
+                SRDisplayXRCorePlugin.Instance.SetMultiDisplayMode(_selectedMultiDisplayMode, UsedMultiSessionHandleIndex);
+            }
 
             SRDisplayMessenger.Instance.CastCloseOverlay();
         }
@@ -638,7 +647,7 @@ namespace SRDisplayMultiSettingTool
                     if (!IsConnectedMultiSession)
                     {
                         MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSessionAsync(ConnectableMultiDisplayDeviceInfos);
-                        if (MultiSRDisplayDeviceInfoList.Count == 0)
+                        if (MultiSRDisplayDeviceInfoList == null || MultiSRDisplayDeviceInfoList.Count == 0)
                         {
                             IsConnectedMultiSession = false;
                             return; // Fail to connect
