@@ -65,7 +65,7 @@ namespace SRDisplayMultiSettingTool
             if (ConnectableSingleDisplayDeviceInfos != null)
             {
                 ConnectableSingleDisplayDeviceInfos = ConnectableSingleDisplayDeviceInfos
-                    .Where(value => (string)value.product_id != "Deviceless")
+                    .Where(value => value.product_id != "Deviceless")
                     .ToArray();
             }
 
@@ -187,7 +187,7 @@ namespace SRDisplayMultiSettingTool
                     else
                     {
                         // When unsupported device or fail to connect is detected
-                        SRDisplayErrorHandler.HandleXRRuntimeResult(unchecked((SonyOzResult)kXrNoHardwareError));
+                        SRDisplayErrorHandler.HandleXRRuntimeResult(SonyOzResult.kXrErrorNoHardware);
                         IsErrorShutdown = true;
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -300,7 +300,7 @@ namespace SRDisplayMultiSettingTool
             }
             _dispatcherTimer = new DispatcherTimer(DispatcherPriority.Normal);
             _dispatcherTimer.Interval = new TimeSpan(0, 0, 1);
-            _dispatcherTimer.Tick += new EventHandler(CheckSessionSate);
+            _dispatcherTimer.Tick += CheckSessionSate;
             _dispatcherTimer.Start();
         }
 
@@ -697,7 +697,7 @@ namespace SRDisplayMultiSettingTool
             // Unregister before switching SR Display
             SRDisplayXRCorePlugin.Instance.SetShowCameraWindow(false, UsedMultiSessionHandleIndex);
 
-            // The list of Multi-Invitation devices is in order of index.
+            // The list of multi-session devices is in order of index.
             UsedMultiSessionHandleIndex = MultiSRDisplayDeviceInfoList[index].sessionIndex;
 
             // Update overlay
@@ -905,12 +905,6 @@ namespace SRDisplayMultiSettingTool
         private const int HalfHeight = 450;
 
         private const int kUnsedIndex = 0;
-
-        /// <summary>
-        /// Result code reported through HandleXRRuntimeResult when no single-display device is
-        /// found. It is converted with unchecked.
-        /// </summary>
-        private const int kXrNoHardwareError = -18;
 
         /// <summary>
         /// Session handle that the camera window, overlay, version text and mode change currently

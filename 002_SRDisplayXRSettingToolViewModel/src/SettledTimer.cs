@@ -24,14 +24,13 @@ namespace SRDisplayXRSettingTool.ViewModel
             {
                 settledTimer = new DispatcherTimer();
                 settledTimer.Interval = new TimeSpan(0, 0, 0, 0, 300);
-                settledTimer.Tick += new EventHandler(
-                    delegate (object s, EventArgs a)
-                    {
-                        settledTimer.Stop();
-                        callback();
-                        // Cleared last so the next call builds a fresh timer.
-                        settledTimer = null;
-                    });
+                settledTimer.Tick += delegate (object s, EventArgs a)
+                {
+                    settledTimer.Stop();
+                    callback();
+                    // Cleared last so the next call builds a fresh timer.
+                    settledTimer = null;
+                };
                 settledTimer.Start();
             }
             else if (settledTimer.IsEnabled)
