@@ -47,7 +47,7 @@ namespace SRDisplayMultiSettingTool.Tests
         public void MultiSession_OpensOneSessionPerSR2WithItsOwnModeAndVersion()
         {
             var multi = _plugin.GetMultiDisplayDeviceList();
-            var sessions = _plugin.BeginXrRuntimeMultiSessionAsync(multi.Take(multi.Length - 1).Select(d => d.device_info).ToArray());
+            var sessions = _plugin.BeginXrRuntimeMultiSession(multi.Take(multi.Length - 1).Select(d => d.device_info).ToArray());
 
             Assert.Equal(new[] { 0, 1 }, sessions.Select(s => s.sessionIndex));
             Assert.Equal(new[] { "B200", "C300" }, sessions.Select(s => s.info.device_serial_number));
@@ -80,7 +80,7 @@ namespace SRDisplayMultiSettingTool.Tests
         public void SystemError_FromTheFileReachesGetXrSystemError()
         {
             var sr2 = _plugin.GetDeviceList().Where(d => d.product_id == "ELF-SR2").ToArray();
-            Assert.Equal(2, _plugin.BeginXrRuntimeMultiSessionAsync(sr2).Count);
+            Assert.Equal(2, _plugin.BeginXrRuntimeMultiSession(sr2).Count);
             Assert.Equal(SonyOzXrSystemError.kXrSystemErrorNone, _plugin.GetXrSystemError(1));
 
             // An error while the session runs is seen by polling.
@@ -88,7 +88,7 @@ namespace SRDisplayMultiSettingTool.Tests
             Assert.Equal(7, (int)_plugin.GetXrSystemError(1));
 
             // With an error at the start no session opens, and index 0 reports why.
-            Assert.Empty(_plugin.BeginXrRuntimeMultiSessionAsync(sr2));
+            Assert.Empty(_plugin.BeginXrRuntimeMultiSession(sr2));
             Assert.Equal(7, (int)_plugin.GetXrSystemError(0));
         }
     }

@@ -85,7 +85,7 @@ namespace SRDisplayMultiSettingTool
                 // ConnectedMultiSRDisplayCount is the number of sessions the runtime opened. Zero
                 // means the multi-display API could not be used and the single-display path below
                 // is taken.
-                MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSessionAsync(ConnectableMultiDisplayDeviceInfos);
+                MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSession(ConnectableMultiDisplayDeviceInfos);
                 ConnectedMultiSRDisplayCount = MultiSRDisplayDeviceInfoList != null ? MultiSRDisplayDeviceInfoList.Count : 0;
                 UsedMultiSessionHandleIndex = ConnectedMultiSRDisplayCount != 0 ? MultiSRDisplayDeviceInfoList[0].sessionIndex : kUnsedIndex; //base
                 IsConnectedMultiSession = true;
@@ -545,7 +545,7 @@ namespace SRDisplayMultiSettingTool
             // Time-consuming processing(1-3sec) is excuted on asynchronous thread.
             await Task.Run(() =>
             {
-                MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSessionAsync(ConnectableMultiDisplayDeviceInfos);
+                MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSession(ConnectableMultiDisplayDeviceInfos);
                 if (MultiSRDisplayDeviceInfoList == null || MultiSRDisplayDeviceInfoList.Count == 0)
                 {
                     IsConnectedMultiSession = false;
@@ -646,7 +646,7 @@ namespace SRDisplayMultiSettingTool
                     // reused as it is.
                     if (!IsConnectedMultiSession)
                     {
-                        MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSessionAsync(ConnectableMultiDisplayDeviceInfos);
+                        MultiSRDisplayDeviceInfoList = SRDisplayXRCorePlugin.Instance.BeginXrRuntimeMultiSession(ConnectableMultiDisplayDeviceInfos);
                         if (MultiSRDisplayDeviceInfoList == null || MultiSRDisplayDeviceInfoList.Count == 0)
                         {
                             IsConnectedMultiSession = false;

@@ -63,7 +63,7 @@ namespace SRDisplayXRSettingTool
         /// <summary>
         /// Opens a multi session over the given displays; the list is empty when none opens.
         /// </summary>
-        public List<SRDisplaySessionData> BeginXrRuntimeMultiSessionAsync(SonyOzDeviceInfo[] deviceInfos)
+        public List<SRDisplaySessionData> BeginXrRuntimeMultiSession(SonyOzDeviceInfo[] deviceInfos)
         {
             var sessions = new List<SRDisplaySessionData>();
             int count = xr_begin_multi_session(deviceInfos, deviceInfos.Length);
